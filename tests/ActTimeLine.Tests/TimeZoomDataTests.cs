@@ -27,22 +27,20 @@ namespace ActTimeLine.Tests
 
         private static DateTime D(int month, int day) => new DateTime(2026, month, day);
 
-        // Mono's xunit compares enum arrays as Int32 arrays, so kinds are compared by name.
+        // Under Mono, xunit compares an enum array as an Int32 array, so kinds are compared by name.
         private static string Kinds(IEnumerable<ActStuff> items) => String.Join(",", items.Select(s => s.StuffType));
 
-        private List<Contact> With(params Contact[] contacts) => contacts.ToList();
-
         private History AddHistory(DateTime start, string type, params Contact[] contacts) =>
-            this.fw.Histories.Add(new History { StartTime = start, HistoryType = new HistoryType(type), Regarding = "Intro", ContactList = this.With(contacts) });
+            this.fw.Histories.Add(new History { StartTime = start, HistoryType = new HistoryType(type), Regarding = "Intro", ContactList = contacts.ToList() });
 
         private Note AddNote(DateTime date, params Contact[] contacts) =>
-            this.fw.Notes.Add(new Note { DisplayDate = date, ContactList = this.With(contacts) });
+            this.fw.Notes.Add(new Note { DisplayDate = date, ContactList = contacts.ToList() });
 
         private Activity AddActivity(DateTime start, DateTime occurs, int type, params Contact[] contacts) =>
-            this.fw.Activities.Add(new Activity { StartTime = start, OccurTime = occurs, Type = new ActivityType(type), Regarding = "Review", ContactList = this.With(contacts) });
+            this.fw.Activities.Add(new Activity { StartTime = start, OccurTime = occurs, Type = new ActivityType(type), Regarding = "Review", ContactList = contacts.ToList() });
 
         private Opportunity AddOpportunity(OpportunityStatus status, DateTime estimated, DateTime actual, params Contact[] contacts) =>
-            this.fw.Opportunities.Add(new Opportunity { Name = "Deal", Status = status, EstimatedCloseDate = estimated, ActualCloseDate = actual, ContactList = this.With(contacts) });
+            this.fw.Opportunities.Add(new Opportunity { Name = "Deal", Status = status, EstimatedCloseDate = estimated, ActualCloseDate = actual, ContactList = contacts.ToList() });
 
         private TimeZoomData Zoom(Period period, EntityType[] kinds = null, bool iconOnly = false, EntityType parentType = EntityType.Contacts, DateTime? end = null) =>
             new TimeZoomData(new ActStuff { ID = this.ann.ID, StuffType = parentType }, D(1, 1), end ?? D(3, 31), period, this.fw, kinds ?? AllKinds, iconOnly);
