@@ -184,15 +184,15 @@ namespace ActTimeLine
                             {
                                 var pass_to_it = this.GetHistoryFilterCriteria();
                                 var sortCrit = new HistorySortCriteria[1] { new HistorySortCriteria(new HistoryFieldDescriptor(HistoryField.StartTime), System.ComponentModel.ListSortDirection.Ascending) };
-                                var hedwigs = this.Fw.Histories.GetHistories(sortCrit, contact, pass_to_it);
-                                for (int index = 0; index < hedwigs.Count; index++)
+                                var histories = this.Fw.Histories.GetHistories(sortCrit, contact, pass_to_it);
+                                for (int index = 0; index < histories.Count; index++)
                                 {
                                     var stuff = new ActStuff();
-                                    stuff.ID = hedwigs[index].ID;
-                                    stuff.Date = new DateTime(hedwigs[index].StartTime.Year, hedwigs[index].StartTime.Month, hedwigs[index].StartTime.Day);
+                                    stuff.ID = histories[index].ID;
+                                    stuff.Date = new DateTime(histories[index].StartTime.Year, histories[index].StartTime.Month, histories[index].StartTime.Day);
                                     stuff.Duration = new TimeSpan(0);
-                                    stuff.SecretName = stuff.Name = this.GetHistorySecretName(hedwigs[index], contact);
-                                    stuff.PresentationName = (this.IconOnly) ? String.Empty : hedwigs[index].HistoryType.Name;
+                                    stuff.SecretName = stuff.Name = this.GetHistorySecretName(histories[index], contact);
+                                    stuff.PresentationName = (this.IconOnly) ? String.Empty : histories[index].HistoryType.Name;
                                     stuff.StuffType = EntityType.Histories;
                                     stuff.selfie = ImageManager.GetIcon("history.ico");
                                     historyStuff.Add(stuff);
@@ -201,14 +201,14 @@ namespace ActTimeLine
                             if (this.interest.Contains(EntityType.Notes))
                             {
                                 var pass_to_it = this.GetNoteFilterCriteria();
-                                var neutron = this.Fw.Notes.GetNotes(new NoteSortCriteria[1] { new NoteSortCriteria(new NoteFieldDescriptor(NoteField.StartTime), System.ComponentModel.ListSortDirection.Ascending) }, contact, pass_to_it);
-                                for (int index = 0; index < neutron.Count; index++)
+                                var notes = this.Fw.Notes.GetNotes(new NoteSortCriteria[1] { new NoteSortCriteria(new NoteFieldDescriptor(NoteField.StartTime), System.ComponentModel.ListSortDirection.Ascending) }, contact, pass_to_it);
+                                for (int index = 0; index < notes.Count; index++)
                                 {
                                     var stuff = new ActStuff();
-                                    stuff.ID = neutron[index].ID;
-                                    stuff.Date = new DateTime(neutron[index].DisplayDate.Year, neutron[index].DisplayDate.Month, neutron[index].DisplayDate.Day);
+                                    stuff.ID = notes[index].ID;
+                                    stuff.Date = new DateTime(notes[index].DisplayDate.Year, notes[index].DisplayDate.Month, notes[index].DisplayDate.Day);
                                     stuff.Duration = new TimeSpan(0);
-                                    stuff.SecretName = stuff.Name = this.GetNoteSecretName(neutron[index], contact);
+                                    stuff.SecretName = stuff.Name = this.GetNoteSecretName(notes[index], contact);
                                     stuff.PresentationName = (this.IconOnly) ? String.Empty : Strings.NoteTitle;
                                     stuff.StuffType = EntityType.Notes;
                                     stuff.selfie = ImageManager.GetIcon("note.ico");
@@ -219,21 +219,21 @@ namespace ActTimeLine
                             {
                                 var pass_to_it = this.GetActivityFilterCriteria();
                                 var sortCrit = new ActivitySortCriteria(new ActivityFieldDescriptor(ActivityField.StartTime), System.ComponentModel.ListSortDirection.Ascending);
-                                var amelia = this.Fw.Activities.GetActivitiesForContact(sortCrit, pass_to_it, contact, FirstInstanceRestriction.AllInstances);
-                                for (int index = 0; index < amelia.Count; index++)
+                                var activities = this.Fw.Activities.GetActivitiesForContact(sortCrit, pass_to_it, contact, FirstInstanceRestriction.AllInstances);
+                                for (int index = 0; index < activities.Count; index++)
                                 {
                                     var stuff = new ActStuff();
-                                    stuff.ID = amelia[index].ActivityId;
-                                    stuff.ActivityTypeID = amelia[index].Type.ActivityTypeId;
-                                    stuff.Date = new DateTime(amelia[index].OccurTime.Year, amelia[index].OccurTime.Month, amelia[index].OccurTime.Day);
+                                    stuff.ID = activities[index].ActivityId;
+                                    stuff.ActivityTypeID = activities[index].Type.ActivityTypeId;
+                                    stuff.Date = new DateTime(activities[index].OccurTime.Year, activities[index].OccurTime.Month, activities[index].OccurTime.Day);
                                     stuff.Duration = new TimeSpan(0);
-                                    stuff.SecretName = stuff.Name = this.GetActivitySecretName(amelia[index], contact);
-                                    stuff.PresentationName = (this.IconOnly) ? String.Empty : this.GetActivityPresentaionName(amelia[index]);
+                                    stuff.SecretName = stuff.Name = this.GetActivitySecretName(activities[index], contact);
+                                    stuff.PresentationName = (this.IconOnly) ? String.Empty : this.GetActivityPresentaionName(activities[index]);
                                     stuff.StuffType = EntityType.Activities;
-                                    stuff.selfie = this.GetActivityIcon(amelia[index]);
-                                    if (DateTime.Compare(amelia[index].StartTime, amelia[index].OccurTime) != 0)
+                                    stuff.selfie = this.GetActivityIcon(activities[index]);
+                                    if (DateTime.Compare(activities[index].StartTime, activities[index].OccurTime) != 0)
                                     {
-                                        stuff.Trunk = amelia[index];
+                                        stuff.Trunk = activities[index];
                                     }
                                     activityStuff.Add(stuff);
                                 }
@@ -255,15 +255,15 @@ namespace ActTimeLine
             return actStuffByCategory;
         }
 
-        private String GetOpportunitySecretName(Opportunity orville, Contact buddyContact)
+        private String GetOpportunitySecretName(Opportunity opportunity, Contact buddyContact)
         {
             string result = String.Empty;
-            if (orville != null && buddyContact != null)
+            if (opportunity != null && buddyContact != null)
             {
-                result = orville.Name;
+                result = opportunity.Name;
                 var lastName = this.Fw.Contacts.GetContactFieldDescriptor("TBL_CONTACT.LASTNAME");
                 var sortCrit = new SortCriteria[1] { new SortCriteria(lastName, System.ComponentModel.ListSortDirection.Ascending) };
-                var contactList = orville.GetContacts(sortCrit);
+                var contactList = opportunity.GetContacts(sortCrit);
                 if (contactList == null || contactList.Count == 1)     // no one else!
                 {
                     result += Strings.Separator + buddyContact.FullName;
@@ -276,52 +276,52 @@ namespace ActTimeLine
             return result;
         }
 
-        private String GetNoteSecretName(Note neutron, Contact buddyContact)
+        private String GetNoteSecretName(Note note, Contact buddyContact)
         {
             string result = String.Empty;
-            if (neutron != null && buddyContact != null)
+            if (note != null && buddyContact != null)
             {
-                if (neutron.ContactCount < 2) {
+                if (note.ContactCount < 2) {
                     result = buddyContact.FullName;
                 } else {
-                	result = "+" + neutron.ContactList[0].FullName;
+                	result = "+" + note.ContactList[0].FullName;
                 }
             }
             return result;
         }
 
-        private String GetHistorySecretName(History hedwig, Contact buddyContact)
+        private String GetHistorySecretName(History history, Contact buddyContact)
         {
             string result = String.Empty;
-            if (hedwig != null && buddyContact != null)
+            if (history != null && buddyContact != null)
             {
-                if (hedwig.ContactList.Count < 2) {
-                    result = hedwig.Regarding + Strings.Separator + buddyContact.FullName;
+                if (history.ContactList.Count < 2) {
+                    result = history.Regarding + Strings.Separator + buddyContact.FullName;
                 } else {
-                    result = hedwig.Regarding + Strings.Separator + "+" + hedwig.ContactList[0].FullName;
+                    result = history.Regarding + Strings.Separator + "+" + history.ContactList[0].FullName;
                 }
             }
             return result;
         }
 
-        private String GetActivitySecretName(Activity amelia, Contact buddyContact) {
+        private String GetActivitySecretName(Activity activity, Contact buddyContact) {
             string result = String.Empty;
-            if (amelia != null && buddyContact != null)
+            if (activity != null && buddyContact != null)
             {
-				if (amelia.ContactCount < 2) {
-                    result = amelia.Regarding + Strings.Separator + amelia.ScheduledWith;
+				if (activity.ContactCount < 2) {
+                    result = activity.Regarding + Strings.Separator + activity.ScheduledWith;
                 } else {
-                    result = amelia.Regarding + Strings.Separator + "+" + amelia.ScheduledWith;
+                    result = activity.Regarding + Strings.Separator + "+" + activity.ScheduledWith;
                 }
             }
             return result;
         }
 
-        private String GetActivityPresentaionName(Activity amelia) {
+        private String GetActivityPresentaionName(Activity activity) {
             string result;
-            if (amelia != null )
+            if (activity != null )
             {
-                switch (amelia.TypeId)
+                switch (activity.TypeId)
                 {
                     case 0:
                         result = Strings.CallTitle;
@@ -353,11 +353,11 @@ namespace ActTimeLine
             return result;
         }
 
-        private System.Drawing.Icon GetActivityIcon(Activity amelia) {
+        private System.Drawing.Icon GetActivityIcon(Activity activity) {
         	System.Drawing.Icon result = null;
-        	if (amelia != null) {
+        	if (activity != null) {
         		string icon_file_name;
-	            switch (amelia.TypeId)
+	            switch (activity.TypeId)
 	            {
 	                case 0:
 	                    icon_file_name = "call.ico";
@@ -391,17 +391,17 @@ namespace ActTimeLine
             FilterClause part1 = null;
             FilterClause part2 = null;
             MutableEntityFieldDescriptor expecting = this.Fw.Opportunities.GetMutableEntityFieldDescriptor(StandardOpportunityField.EstimatedCloseDate);
-            IFilterCriteria[] old = new IFilterCriteria[2] { new ComparisonFilterCriteria(status, ComparisonFilterCriteria.Operation.Equals, (Int32)OpportunityStatus.Open), new ComparisonFilterCriteria(status, ComparisonFilterCriteria.Operation.Equals, (Int32)OpportunityStatus.Pending), };
+            IFilterCriteria[] openOrPending = new IFilterCriteria[2] { new ComparisonFilterCriteria(status, ComparisonFilterCriteria.Operation.Equals, (Int32)OpportunityStatus.Open), new ComparisonFilterCriteria(status, ComparisonFilterCriteria.Operation.Equals, (Int32)OpportunityStatus.Pending), };
             DateFilterCriteria dfc = new DateFilterCriteria(expecting, this.Start, this.End);
             dfc.UseShortDateTime = true;
-            IFilterCriteria[] filteredHistory = new IFilterCriteria[2] { new FilterClause(old, FilterClause.LogicalConnector.Or), dfc };
-            part1 = new FilterClause(filteredHistory, FilterClause.LogicalConnector.And);
+            IFilterCriteria[] openInRange = new IFilterCriteria[2] { new FilterClause(openOrPending, FilterClause.LogicalConnector.Or), dfc };
+            part1 = new FilterClause(openInRange, FilterClause.LogicalConnector.And);
             MutableEntityFieldDescriptor closed = this.Fw.Opportunities.GetMutableEntityFieldDescriptor(StandardOpportunityField.ActualCloseDate);
-            IFilterCriteria[] opp = new IFilterCriteria[2] { new ComparisonFilterCriteria(status, ComparisonFilterCriteria.Operation.Equals, (Int32)OpportunityStatus.Closed), new ComparisonFilterCriteria(status, ComparisonFilterCriteria.Operation.Equals, (Int32)OpportunityStatus.Lost), };
+            IFilterCriteria[] closedOrLost = new IFilterCriteria[2] { new ComparisonFilterCriteria(status, ComparisonFilterCriteria.Operation.Equals, (Int32)OpportunityStatus.Closed), new ComparisonFilterCriteria(status, ComparisonFilterCriteria.Operation.Equals, (Int32)OpportunityStatus.Lost), };
             DateFilterCriteria dateFilterCriteria = new DateFilterCriteria(closed, this.Start, this.End);
             dateFilterCriteria.UseShortDateTime = true;
-            IFilterCriteria[] neutron = new IFilterCriteria[2] { new FilterClause(opp, FilterClause.LogicalConnector.Or), dateFilterCriteria };
-            part2 = new FilterClause(neutron, FilterClause.LogicalConnector.And);
+            IFilterCriteria[] closedInRange = new IFilterCriteria[2] { new FilterClause(closedOrLost, FilterClause.LogicalConnector.Or), dateFilterCriteria };
+            part2 = new FilterClause(closedInRange, FilterClause.LogicalConnector.And);
             FilterClause temp = new FilterClause(new IFilterCriteria[2] { part1, part2 }, FilterClause.LogicalConnector.Or);
             return new IFilterCriteria[1] { temp };
         }
