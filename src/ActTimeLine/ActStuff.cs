@@ -20,7 +20,7 @@ namespace ActTimeLine
 
         public EntityType StuffType { get; set; }
 
-        public System.Drawing.Icon selfie { get; set; }
+        public System.Drawing.Icon Icon { get; set; }
 
         public int ActivityTypeID { get; set; }
 

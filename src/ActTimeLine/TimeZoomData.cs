@@ -176,7 +176,7 @@ namespace ActTimeLine
                                     stuff.SecretName = stuff.Name = this.GetOpportunitySecretName(orvilles[index], contact);
                                     stuff.PresentationName = (this.IconOnly) ? String.Empty : Strings.OpportunityTitle;
                                     stuff.StuffType = EntityType.Opportunities;
-                                    stuff.selfie = ImageManager.GetIcon("opportunity.ico");
+                                    stuff.Icon = ImageManager.GetIcon("opportunity.ico");
                                     opportunityStuff.Add(stuff);
                                 }
                             }
@@ -194,7 +194,7 @@ namespace ActTimeLine
                                     stuff.SecretName = stuff.Name = this.GetHistorySecretName(histories[index], contact);
                                     stuff.PresentationName = (this.IconOnly) ? String.Empty : histories[index].HistoryType.Name;
                                     stuff.StuffType = EntityType.Histories;
-                                    stuff.selfie = ImageManager.GetIcon("history.ico");
+                                    stuff.Icon = ImageManager.GetIcon("history.ico");
                                     historyStuff.Add(stuff);
                                 }
                             }
@@ -211,7 +211,7 @@ namespace ActTimeLine
                                     stuff.SecretName = stuff.Name = this.GetNoteSecretName(notes[index], contact);
                                     stuff.PresentationName = (this.IconOnly) ? String.Empty : Strings.NoteTitle;
                                     stuff.StuffType = EntityType.Notes;
-                                    stuff.selfie = ImageManager.GetIcon("note.ico");
+                                    stuff.Icon = ImageManager.GetIcon("note.ico");
                                     noteStuff.Add(stuff);
                                 }
                             }
@@ -228,9 +228,9 @@ namespace ActTimeLine
                                     stuff.Date = new DateTime(activities[index].OccurTime.Year, activities[index].OccurTime.Month, activities[index].OccurTime.Day);
                                     stuff.Duration = new TimeSpan(0);
                                     stuff.SecretName = stuff.Name = this.GetActivitySecretName(activities[index], contact);
-                                    stuff.PresentationName = (this.IconOnly) ? String.Empty : this.GetActivityPresentaionName(activities[index]);
+                                    stuff.PresentationName = (this.IconOnly) ? String.Empty : this.GetActivityPresentationName(activities[index]);
                                     stuff.StuffType = EntityType.Activities;
-                                    stuff.selfie = this.GetActivityIcon(activities[index]);
+                                    stuff.Icon = this.GetActivityIcon(activities[index]);
                                     if (DateTime.Compare(activities[index].StartTime, activities[index].OccurTime) != 0)
                                     {
                                         stuff.Trunk = activities[index];
@@ -317,7 +317,7 @@ namespace ActTimeLine
             return result;
         }
 
-        private String GetActivityPresentaionName(Activity activity) {
+        private String GetActivityPresentationName(Activity activity) {
             string result;
             if (activity != null )
             {
@@ -479,7 +479,7 @@ namespace ActTimeLine
                                 stuff.Date = activity[index].OccurTime;
                                 stuff.Duration = new TimeSpan(0);
                                 stuff.SecretName = stuff.Name = this.GetActivitySecretName(activity[index], contact);
-                                stuff.PresentationName = (this.IconOnly) ? String.Empty : this.GetActivityPresentaionName(activity[index]);
+                                stuff.PresentationName = (this.IconOnly) ? String.Empty : this.GetActivityPresentationName(activity[index]);
                                 stuff.StuffType = EntityType.Activities;
                                 actStuffByDate.Add(stuff);
                             }
